@@ -383,9 +383,7 @@ namespace DorsaVel
                 Spine.Unity.SkeletonGraphic skeletonGraphic = this.SkeletonGetGraphic();
                 if (skeletonGraphic != null)
                 {
-                    // Reads the skeleton color while the setter writes the graphic color, so the
-                    // getter may not reflect a value just set.
-                    return skeletonGraphic.Skeleton.GetColor();
+                    return skeletonGraphic.color;
                 }
                 else
                 {
@@ -413,7 +411,7 @@ namespace DorsaVel
                 Spine.Unity.SkeletonGraphic skeletonGraphic = this.SkeletonGetGraphic();
                 if (skeletonGraphic != null)
                 {
-                    return skeletonGraphic.Skeleton.GetColor().a;
+                    return skeletonGraphic.color.a;
                 }
                 else
                 {
@@ -427,9 +425,8 @@ namespace DorsaVel
                 Spine.Unity.SkeletonGraphic skeletonGraphic = this.SkeletonGetGraphic();
                 if (skeletonGraphic != null)
                 {
-                    // Alpha is combined with the skeleton color's RGB and written to the graphic
-                    // color.
-                    var c = skeletonGraphic.Skeleton.GetColor();
+                    // Alpha is combined with the graphic color's RGB and written back to it.
+                    var c = skeletonGraphic.color;
                     c.a = value;
                     skeletonGraphic.color = c;
                 }
@@ -449,14 +446,14 @@ namespace DorsaVel
             }
             set
             {
-                // The flag is stored before the graphic lookup, so it still changes when no
-                // skeleton is loaded, and the material is not applied later.
+                // The flag is stored only with the material it stands for, so it is unchanged
+                // when no skeleton is loaded.
                 if (m_SkeletonIsGray != value)
                 {
-                    m_SkeletonIsGray = value;
                     Spine.Unity.SkeletonGraphic skeletonGraphic = this.SkeletonGetGraphic();
                     if (skeletonGraphic != null)
                     {
+                        m_SkeletonIsGray = value;
                         if (m_SkeletonIsGray)
                         {
                             skeletonGraphic.material = DorsaVelManager.SkeletonGrayMaterial;

@@ -84,9 +84,8 @@ namespace DorsaVel
                 {
                     if (m_Sprites != null && m_Sprites.Length != 0)
                     {
-                        // Wraps at the end; an index left past a shortened array is not caught
-                        // here.
-                        if (m_SpriteIndex == m_Sprites.Length) m_SpriteIndex = 0;
+                        // Wraps at the end, also when the array was shortened past the index.
+                        if (m_SpriteIndex >= m_Sprites.Length) m_SpriteIndex = 0;
                         FrameSprite sprite = m_Sprites[m_SpriteIndex];
                         // An empty name keeps the current sprite and m_NextTime, so the next entry
                         // is tried on the following update.

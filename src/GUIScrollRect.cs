@@ -63,9 +63,8 @@ namespace DorsaVel
 			Vector2 p1 = Input.touches[0].position;
 			Vector2 p2 = Input.touches[1].position;
 
-			// Distance is multiplied by the current scale, so OnPinch must measure the same way
-			// for the ratio to stay consistent.
-			_startPinchDist = Distance(p1, p2) * content.localScale.x;
+			// The finger spread at the start; OnPinch measures the same way for the ratio.
+			_startPinchDist = Distance(p1, p2);
 			_startPinchZoom = _currentZoom;
 
 			_startPinchScreenPosition = (p1 + p2) / 2f;
@@ -143,7 +142,7 @@ namespace DorsaVel
 
 		void OnPinch()
 		{
-			float scale = Distance(Input.touches[0].position, Input.touches[1].position) * content.localScale.x;
+			float scale = Distance(Input.touches[0].position, Input.touches[1].position);
 
 			// Zoom follows the ratio of finger spread, e.g. spread doubling from a start zoom of 2
 			// gives 4, then clamped to the min and max.
