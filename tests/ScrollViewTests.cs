@@ -162,7 +162,7 @@ namespace DorsaVel.Tests
         }
 
         [Fact]
-        public void NestedViewHandsCrossAxisDragsToItsParent()
+        public void NestedViewHandsCrossAxisDragsToItsParentAndKeepsItsOwn()
         {
             RectTransform outerContent;
             RectTransform innerContent;
@@ -177,21 +177,8 @@ namespace DorsaVel.Tests
 
             Drag(inner, new Vector2(2, 30), new Vector2(0, 20));
             Assert.Equal(new Vector2(0, 50), outerContent.anchoredPosition);
-        }
-
-        [Fact]
-        public void NestedViewKeepsADragAlongItsOwnAxis()
-        {
-            RectTransform outerContent;
-            RectTransform innerContent;
-            DorsaVelScrollView outer = View(null, out outerContent);
-            DorsaVelScrollView inner = View(outerContent, out innerContent);
-            outer.Horizontal = false;
-            inner.Vertical = false;
-            outer.RefreshChildDragToView();
-
             Drag(inner, new Vector2(30, 2));
-            Assert.Equal((Vector2.zero, new Vector2(30, 0)), (outerContent.anchoredPosition, innerContent.anchoredPosition));
+            Assert.Equal((new Vector2(0, 50), new Vector2(32, 0)), (outerContent.anchoredPosition, innerContent.anchoredPosition));
         }
     }
 }
