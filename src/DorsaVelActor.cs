@@ -91,6 +91,8 @@ namespace DorsaVel
                     DorsaVelManager.ChangeParent(m_EffectCachedObj.transform, this.CachedTran);
                     m_EffectCachedObj.transform.localPosition = Vector3.zero;
                     m_EffectCachedObj.SetActive(true);
+                    // A skeleton that replaces a gray one is gray as SkeletonIsGray says.
+                    if (m_SkeletonIsGray && SkeletonGetGraphic() != null) SkeletonGetGraphic().material = DorsaVelManager.SkeletonGrayMaterial;
                     // With no explicit layer set, the nearest parent canvas supplies layer and
                     // order once; later loads reuse the cached values.
                     if (string.IsNullOrEmpty(m_sortingLayerName))

@@ -76,10 +76,11 @@ namespace DorsaVel
         /// </summary>
         public void SetEventHeight(float height)
         {
+            // The fitter is kept in a non-serialized field, so a reloaded object finds its own
+            // again and adds one on first use only.
+            if (m_Fitter == null) m_Fitter = gameObject.GetComponent<ContentSizeFitter>();
             if (m_Fitter == null)
             {
-                // The fitter is added on first use only and kept in a non-serialized field, so it
-                // has to be found again if the object is reloaded.
                 m_Fitter = gameObject.AddComponent<ContentSizeFitter>();
             }
            m_Fitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
@@ -94,6 +95,7 @@ namespace DorsaVel
         /// </summary>
         public void SetSizeFitter(bool isHorizontalFit=true, bool isVerticalFit = true)
         {
+            if (m_Fitter == null) m_Fitter = gameObject.GetComponent<ContentSizeFitter>();
             if (m_Fitter == null)
             {
                 m_Fitter = gameObject.AddComponent<ContentSizeFitter>();

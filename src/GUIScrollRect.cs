@@ -80,6 +80,7 @@ namespace DorsaVel
 			// Stops ScrollRect from panning the content until every finger is lifted, which Update
 			// detects.
 			_blockPan = true;
+			_isPinching = true;
 		}
 
 		float Distance(Vector2 pos1, Vector2 pos2)
@@ -107,11 +108,14 @@ namespace DorsaVel
 		{
 			if (_canPinch && Input.touchCount > 1)
 			{
+				// A finger that joins a drag starts the pinch here, as OnBeginDrag does for two.
+				if (!_isPinching) OnPinchStart();
 				_touchNum = Input.touchCount;
 				OnPinch();
 			}
 			else if (Input.touchCount == 1 && _touchNum > 1)
 			{
+				_isPinching = false;
 				_touchNum = Input.touchCount;
 				base.OnBeginDrag(eventData);
 			}

@@ -220,6 +220,9 @@ namespace DorsaVel.Tests
             SkeletonGraphic graphic = LoadEffect("Hero", Skeleton()).GetComponent<SkeletonGraphic>();
             m_Actor.SkeletonIsGray = true;
             Assert.Same(Host.SkeletonGrayMaterial, graphic.material);
+            m_Actor.DestroyEffect();
+            graphic = LoadEffect("Hero", Skeleton()).GetComponent<SkeletonGraphic>();
+            Assert.Same(Host.SkeletonGrayMaterial, graphic.material);
         }
 
         [Fact]

@@ -149,6 +149,35 @@ namespace DorsaVel.Tests
         }
 
         [Fact]
+        public void ASecondFingerJoiningADragStartsThePinchFromItsSpread()
+        {
+            RectTransform content;
+            DorsaVelScrollView view = View(null, out content);
+            GUIScrollRect scrollRect = view.CachedObj.GetComponent<GUIScrollRect>();
+            view.CanPinch(true);
+            Touch(590);
+            scrollRect.OnBeginDrag(new PointerEventData());
+            scrollRect.OnDrag(new PointerEventData());
+            Touch(590, 690);
+            scrollRect.OnDrag(new PointerEventData());
+            Vector2 held = content.anchoredPosition;
+            Touch(540, 740);
+            scrollRect.OnDrag(new PointerEventData());
+            RunFrames(3);
+            Assert.Equal(2, content.localScale.x, 3);
+
+            Touch(540);
+            scrollRect.OnDrag(new PointerEventData { delta = new Vector2(10, 0) });
+            Assert.Equal(held, content.anchoredPosition);
+            Touch(590, 640);
+            scrollRect.OnDrag(new PointerEventData());
+            Touch(565, 665);
+            scrollRect.OnDrag(new PointerEventData());
+            RunFrames(3);
+            Assert.Equal(4, content.localScale.x, 3);
+        }
+
+        [Fact]
         public void WheelStepZoomsAroundThePointer()
         {
             RectTransform content;

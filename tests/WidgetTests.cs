@@ -87,6 +87,12 @@ namespace DorsaVel.Tests
             text.SetEventHeight(50);
             Assert.Equal(new Vector2(60, 50), text.SizeDelta);
             Assert.Single(text.CachedObj.GetComponentsInChildren<ContentSizeFitter>(true));
+            DorsaVelText copy = Object.Instantiate(text.CachedObj).GetComponent<DorsaVelText>();
+            copy.SetEventHeight(50);
+            DorsaVelText second = Object.Instantiate(copy.CachedObj).GetComponent<DorsaVelText>();
+            second.SetSizeFitter();
+            Assert.Equal((1, 1), (copy.CachedObj.GetComponentsInChildren<ContentSizeFitter>(true).Length,
+                second.CachedObj.GetComponentsInChildren<ContentSizeFitter>(true).Length));
 
             text.DOText("Hello", 1);
             RunFrames(5);
