@@ -195,10 +195,10 @@ namespace DorsaVel
                 }
             }
 
-            Canvas[] canvass = m_EffectCachedObj.GetComponentsInChildren<Canvas>(true);
-            if (canvass != null && canvass.Length != 0)
+            Canvas[] canvases = m_EffectCachedObj.GetComponentsInChildren<Canvas>(true);
+            if (canvases != null && canvases.Length != 0)
             {
-                foreach (var r in canvass)
+                foreach (var r in canvases)
                 {
                     r.overrideSorting = true;
                     r.sortingLayerName = m_sortingLayerName;
@@ -474,23 +474,21 @@ namespace DorsaVel
         //需要提前加载模型资源
         public void MoveTo(Transform model, float x, float y, float speed, Action<DorsaVelActor> onMoveComplet)
         {
-            Transform heroModel = model;
-
-            Animation currAnimation = heroModel.GetComponent<Animation>();
+            Animation currAnimation = model.GetComponent<Animation>();
             // The model must have an Animation component with a clip named man_walk.
             currAnimation.Play("man_walk");
 
             //物理位置
             Vector2 des = new Vector2(x, y);
             //场景位置
-            Vector2 dest = des - new Vector2(heroModel.localPosition.x, heroModel.localPosition.y);
-            Turn(heroModel, Mathf.Atan2(dest.y, dest.x) * Mathf.Rad2Deg);
+            Vector2 direction = des - new Vector2(model.localPosition.x, model.localPosition.y);
+            Turn(model, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg);
             //根据速度计算出移动的时间
-            float distance = Vector2.Distance(des, heroModel.localPosition);
+            float distance = Vector2.Distance(des, model.localPosition);
             // speed must be non-zero; distance 10 at speed 5 gives a 2 second linear move.
             float dur = Mathf.Abs(distance) / speed;
 
-            heroModel.DOLocalMove(new Vector3(des.x, des.y, heroModel.localPosition.z), dur).SetEase(Ease.Linear).SetTarget(heroModel).OnComplete(() =>
+            model.DOLocalMove(new Vector3(des.x, des.y, model.localPosition.z), dur).SetEase(Ease.Linear).SetTarget(model).OnComplete(() =>
             {
                 if (onMoveComplet != null) onMoveComplet(this);
             });

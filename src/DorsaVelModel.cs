@@ -151,8 +151,8 @@ namespace DorsaVel
 
             Vector2 target = new Vector2(x, y);
 
-            var v2 = target - new Vector2(m_ModelCachedTransform.localPosition.x, m_ModelCachedTransform.localPosition.y);
-            Turn(Mathf.Atan2(v2.y, v2.x) * Mathf.Rad2Deg);
+            var direction = target - new Vector2(m_ModelCachedTransform.localPosition.x, m_ModelCachedTransform.localPosition.y);
+            Turn(Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg);
 
             float distance = Vector2.Distance(target, m_ModelCachedTransform.localPosition);
             // Duration is distance over speed, e.g. 300 units at speed 150 takes 2 seconds.
