@@ -498,7 +498,7 @@ namespace DorsaVel
         {
             // Kills any running move tween on the model so the new animation is not paired with a
             // leftover walk.
-            DG.Tweening.ShortcutExtensions.DOKill(model, false);
+            model.DOKill(false);
             Animation animation = model.GetComponent<Animation>();
             animation.Play(animationName);
         }

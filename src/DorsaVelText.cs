@@ -264,7 +264,7 @@ namespace DorsaVel
         /// </summary>
         public Tweener DOText(string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
         {
-            return ShortcutExtensions46.DOText(m_Widget,endValue,duration,richTextEnabled, scrambleMode, scrambleChars).SetTarget(CachedTran); ;
+            return m_Widget.DOText(endValue,duration,richTextEnabled, scrambleMode, scrambleChars).SetTarget(CachedTran);
         }
 
         /// <summary>
