@@ -183,12 +183,12 @@ namespace DorsaVel
 				_blockPan = false;
 			}
 
-			var zoomFactor1 = Input.GetAxis("Mouse ScrollWheel");
-			if (Mathf.Abs(zoomFactor1) > float.Epsilon)
+			var zoomFactor = Input.GetAxis("Mouse ScrollWheel");
+			if (Mathf.Abs(zoomFactor) > float.Epsilon)
 			{
 				// One wheel step of 0.1 raises the zoom by 10% at sensitivity 1; a negative step
 				// lowers it.
-				_currentZoom *= (1 + zoomFactor1 * _mouseWheelSensitivity);
+				_currentZoom *= (1 + zoomFactor * _mouseWheelSensitivity);
 				_currentZoom = Mathf.Clamp(_currentZoom, _minZoom, _maxZoom);
 
 				_startPinchScreenPosition = Input.mousePosition;
